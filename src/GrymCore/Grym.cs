@@ -81,4 +81,65 @@ ICommandLine ParseCommandLine([global::System.Runtime.InteropServices.InAttribut
 [global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
 string bsCmdLine);
 }
+
+
+/// <summary>
+/// The viewer's coclass interface: MainForm casts the created object to it. It shares the IID of
+/// IGrym and adds no members.
+/// </summary>
+[global::System.Runtime.InteropServices.ComImportAttribute()]
+[global::System.Runtime.InteropServices.GuidAttribute("060EA9BC-5E81-49F0-AD1E-4CE9CB5022BF")]
+[global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
+[global::System.Runtime.InteropServices.InterfaceTypeAttribute(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+public interface Grym : IGrym
+{
+}
+
+
+[global::System.Runtime.InteropServices.ComImportAttribute()]
+[global::System.Runtime.InteropServices.GuidAttribute("7C50DFA4-BFD6-4DF7-AE21-2306BA23084B")]
+[global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
+[global::System.Runtime.InteropServices.InterfaceTypeAttribute(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+public interface BaseCollection
+{
+/// <summary>
+/// Iterator over every installed base; MainForm lists their names.
+/// </summary>
+[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+IBaseIterator GetBaseIterator();
+/// <summary>
+/// The base of exactly that name, or null where none is installed.
+/// </summary>
+[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+IBaseReference FindBase([global::System.Runtime.InteropServices.InAttribute]
+[global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+string bsName);
+}
+
+
+[global::System.Runtime.InteropServices.ComImportAttribute()]
+[global::System.Runtime.InteropServices.GuidAttribute("BF69B051-5084-4A5C-84A2-1BCBAFA6344C")]
+[global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
+[global::System.Runtime.InteropServices.InterfaceTypeAttribute(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+public interface IBaseIterator
+{
+/// <summary>
+/// The next base, or null after the last one.
+/// </summary>
+[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+IBaseReference GetNext();
+}
+
+
+/// <summary>
+/// A parsed command line, passed from IGrymObjectFactory.ParseCommandLine to
+/// IBaseViewThread.ExecuteCommandLine; MainForm calls nothing on it.
+/// </summary>
+[global::System.Runtime.InteropServices.ComImportAttribute()]
+[global::System.Runtime.InteropServices.GuidAttribute("4A8B61FF-EF50-4B36-9458-183105A47CAA")]
+[global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
+[global::System.Runtime.InteropServices.InterfaceTypeAttribute(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
+public interface ICommandLine
+{
+}
 }
