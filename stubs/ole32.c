@@ -101,15 +101,16 @@ static void log_line(const char *format, ...)
 		fclose(f);
 }
 
-/* The index-th non-blank line of $GRYM_BASES, read anew each time, or NULL. */
-static char *base_at(int index)
+/* The index-th non-blank line of $GRYM_BASES, or with a name the line equal to it; read anew
+   each time; NULL where there is none. */
+static char *base_at(int index, const char *wanted)
 {
 	const char *name = getenv("GRYM_BASES");
 	FILE *f = name ? fopen(name, "r") : NULL;
 	char line[1024], *found = NULL;
 	while (f && !found && fgets(line, sizeof line, f)) {
 		line[strcspn(line, "\r\n")] = 0;
-		if (line[0] && index-- == 0)
+		if (line[0] && (wanted ? strcmp(line, wanted) == 0 : index-- == 0))
 			found = strdup(line);
 	}
 	if (f)
@@ -142,20 +143,16 @@ static HRESULT Collection_GetBaseIterator(Obj *o, Obj **out)
 
 static HRESULT Collection_FindBase(Obj *o, const char *name, Obj **out)
 {
-	char *wanted = from_bstr(name), *base;
-	*out = NULL;
-	for (int i = 0; !*out && (base = base_at(i)); i++) {
-		if (strcmp(base, wanted) == 0)
-			*out = reference(base);
-		free(base);
-	}
+	char *wanted = from_bstr(name), *base = base_at(0, wanted);
+	*out = base ? reference(base) : NULL;
+	free(base);
 	free(wanted);
 	return 0;
 }
 
 static HRESULT Iterator_GetNext(Obj *o, Obj **out)
 {
-	char *base = base_at(o->next++);
+	char *base = base_at(o->next++, NULL);
 	*out = base ? reference(base) : NULL;
 	free(base);
 	return 0;
