@@ -17,7 +17,7 @@ namespace With2Gis1
     	Label label3;
     	TextBox дом;
     
-    	void Button2Click(object sender, EventArgs e)
+    	void КнопкаЗакрытьКлик(object sender, EventArgs e)
     	{
 			Application.Exit();
     	}
@@ -221,7 +221,7 @@ namespace With2Gis1
 			this.кнопкаЗакрыть.TabIndex = 3;
 			this.кнопкаЗакрыть.Text = "Закрыть";
 			this.кнопкаЗакрыть.UseVisualStyleBackColor = true;
-			this.кнопкаЗакрыть.Click += new System.EventHandler(this.Button2Click);
+			this.кнопкаЗакрыть.Click += new System.EventHandler(this.КнопкаЗакрытьКлик);
 			// 
 			// label2
 			// 
