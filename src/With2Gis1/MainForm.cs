@@ -120,8 +120,8 @@ namespace With2Gis1
 				// Each argument is wrapped in double quotes, so quotes are stripped from the input
 				// to keep it from closing the argument early. Example: street Lenina, house 5
 				// gives !find:map_building "Lenina" "5" !select:zoom.
-				string nm = "!find:map_building \"" + улица.Text.Replace("\"", string.Empty) + "\" \"" + дом.Text.Replace("\"", string.Empty) + "\" !select:zoom";	   	
-				cmdPlace = baseView.Factory.ParseCommandLine(nm);
+				string cmdLine = "!find:map_building \"" + улица.Text.Replace("\"", string.Empty) + "\" \"" + дом.Text.Replace("\"", string.Empty) + "\" !select:zoom";	   	
+				cmdPlace = baseView.Factory.ParseCommandLine(cmdLine);
 				if (cmdPlace == null)
 				{
 					MessageBox.Show(
