@@ -44,7 +44,7 @@ namespace With2Gis1
 					}
 					// Items.Count is zero when no bases are installed; then nothing is selected,
 					// and the show handler reports the missing base.
-					if (выборГорода. Items. Count > 0){
+					if (выборГорода.Items.Count > 0){
 						выборГорода.SelectedIndex = 0;
 					}
 					else MessageBox.Show(
